@@ -22,10 +22,16 @@ namespace TaskQueue
 
             backgroundWorkQueueTask = Task.Run(async () =>
             {
-                foreach (Action workItem in workQueue.GetConsumingEnumerable(backgroundWorkCancellationSource.Token))
+                try
                 {
-                    await Task.Run(() => { workItem.Invoke(); });
+                    foreach (Action workItem in workQueue.GetConsumingEnumerable(backgroundWorkCancellationSource.Token))
+                    {
+                        await Task.Run(() => { workItem.Invoke(); });
 
+                    }
+                }
+                catch (OperationCanceledException)
+                {
                 }
             });
         }
@@ -41,7 +47,7 @@ namespace TaskQueue
             {
                 StopBackgroundWork(true);
 
-                while (!workQueue.IsCompleted) { }
+                while (!workQueue.IsCompleted && !backgroundWorkCancellationSource.IsCancellationRequested) { }
 
                 createNew();
                 workQueue.Add(action);
