@@ -26,7 +26,13 @@ namespace TaskQueue
                 {
                     foreach (Action workItem in workQueue.GetConsumingEnumerable(backgroundWorkCancellationSource.Token))
                     {
-                        await Task.Run(() => { workItem.Invoke(); });
+                        try
+                        {
+                            await Task.Run(() => { workItem.Invoke(); });
+                        }
+                        catch (Exception)
+                        {
+                        }
 
                     }
                 }

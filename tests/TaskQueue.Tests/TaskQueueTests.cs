@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
@@ -12,6 +13,7 @@ namespace TaskQueue.Tests
         {
             TaskQueue queue = new TaskQueue();
             List<int> ran = new List<int>();
+            queue.EnqueueWorkItem(() => throw new InvalidOperationException());
             for (int i = 0; i < 3; i++)
             {
                 int item = i;
